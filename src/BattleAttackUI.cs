@@ -19,14 +19,14 @@ public class BattleAttackUI : MonoBehaviour {
 
 		switch(ba.range)
 		{
-			case BattleAttackRange.Single: desc+="Single Target\n"; break;
+			case BattleAttackRange.SelectPlayer: desc+="Single Target\n"; break;
 			case BattleAttackRange.All: desc+="All Enemies\n"; break;
 			case BattleAttackRange.AtRandom: desc+="Random Enemy\n"; break;
 		}
 
 		switch(ba.type)
 		{
-			case BattleAttackType.Normal: desc+="Normal Attack\n"; break;
+			case BattleAttackType.Physical: desc+="Normal Attack\n"; break;
 			case BattleAttackType.Elemental: desc+="Elemental Attack\n"; break;
 			case BattleAttackType.Moderating: desc+="Centering\n"; break;
 		}
@@ -36,7 +36,7 @@ public class BattleAttackUI : MonoBehaviour {
 		{
 			switch(subattack.damageType)
 			{
-				case BattleDamageType.Calm: desc+="Calming\n"; break;
+				case BattleDamageType.Physical: desc+="Calming\n"; break;
 				case BattleDamageType.Rage: desc+="Enraging\n"; break;
 				case BattleDamageType.Apathy: desc+="Apathizing\n"; break;
 				case BattleDamageType.Passion: desc+="Empassioning\n"; break;
