@@ -149,8 +149,8 @@ public class Level
 		l.Attack<BattleAttack>(volt, "Shock", BattleAttackType.Elemental, BattleAttackRange.AtRandom, BattleDamageType.Apathy);
 		l.teslaBattle = l.Battle<TeslaLeaveBattle>(level, "TeslaBattle", stage, team, spark, coil, volt);
 
-		Battle(pm.NinjasBySculpture, l.sculptureBattle);
-		Battle(pm.NinjasByTesla, l.teslaBattle);
+		StartsBattle(pm.NinjasBySculpture, l.sculptureBattle);
+		StartsBattle(pm.NinjasByTesla, l.teslaBattle);
 		level.gameObject.SetActive(true);
 		return l;
 	}
@@ -220,7 +220,7 @@ public class Level
 	}
 
 	/// <summary>Walking into the ninjas starts the battle, again after running away from it.</summary>
-	static void Battle(GameObject ninjas, BattleManager battle)
+	static void StartsBattle(GameObject ninjas, BattleManager battle)
 	{
 		var tv = Trigger(ninjas.transform, "Trigger", 0, true, false);
 		Wire(tv.OnEnter, battle.gameObject, "StartBattle");

@@ -35,8 +35,8 @@ namespace UnityEngine
 			var go = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<Object, Object>();
 			var copy = go.Copy(null, map);
-			if (position.HasValue)
-				(copy.transform.localPosition, copy.transform.localRotation) = (position.Value, rotation);
+			(copy.transform.localPosition, copy.transform.localRotation) =
+				position.HasValue ? (position.Value, rotation) : (go.transform.position, go.transform.rotation);
 			foreach (var pair in map.ToList())
 			{
 				if (pair.Key is Component && !(pair.Key is Transform))
