@@ -62,19 +62,21 @@ namespace UnityEngine
 			Object copy;
 			if (v is Object o)
 				return map.TryGetValue(o, out copy) ? copy : o;
-			if (v is IList list && !(v is Array))
-			{
-				var l = (IList)Activator.CreateInstance(v.GetType());
-				foreach (var e in list) l.Add(CopyValue(e, map));
-				return l;
-			}
-			if (v != null && v.GetType().IsClass && v.GetType().IsSerializable && !(v is string))
-			{
-				var s = Activator.CreateInstance(v.GetType());
-				CopyFields(v, s, map);
-				return s;
-			}
-			return v;
+			if (v == null || !Serialized(v.GetType()))
+				return v;
+			var c = Activator.CreateInstance(v.GetType());
+			if (v is IList list)
+				foreach (var e in list) ((IList)c).Add(CopyValue(e, map));
+			else
+				CopyFields(v, c, map);
+			return c;
+		}
+
+		/// <summary>The values that Unity's serializer keeps by value: lists and [Serializable] classes.</summary>
+		internal static bool Serialized(Type t)
+		{
+			return !t.IsArray && (typeof(IList).IsAssignableFrom(t)
+				|| t.IsClass && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && t != typeof(string));
 		}
 
 		public static void Destroy(Object o)
@@ -158,11 +160,9 @@ namespace UnityEngine
 		{
 			foreach (var f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
 			{
-				var t = f.FieldType;
-				bool serialized = typeof(IList).IsAssignableFrom(t) && !t.IsArray || t.IsClass && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && t != typeof(string);
-				if (serialized && f.GetValue(c) == null && !f.IsInitOnly)
+				if (Serialized(f.FieldType) && f.GetValue(c) == null && !f.IsInitOnly)
 				{
-					var v = Activator.CreateInstance(t);
+					var v = Activator.CreateInstance(f.FieldType);
 					FillSerialized(v);
 					f.SetValue(c, v);
 				}
