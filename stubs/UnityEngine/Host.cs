@@ -142,6 +142,8 @@ namespace UnityEngine
 			{
 				c.done = true;
 				coroutines.Remove(c);
+				// The coroutine that yielded this one goes on in the same frame, as in Unity.
+				if (c.waiter != null) Step(c.waiter);
 				return;
 			}
 			int f = frame;
@@ -152,7 +154,11 @@ namespace UnityEngine
 				float until = Time.time + wait.seconds - 0.001f;
 				c.ready = () => Time.time >= until;
 			}
-			else if (inner != null) c.ready = () => inner.done;
+			else if (inner != null)
+			{
+				inner.waiter = c;
+				c.ready = () => inner.done;
+			}
 			else c.ready = () => frame > f;
 		}
 	}

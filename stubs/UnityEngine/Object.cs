@@ -341,6 +341,7 @@ namespace UnityEngine
 		internal IEnumerator routine;
 		internal bool done;
 		internal Func<bool> ready;
+		internal Coroutine waiter;
 	}
 
 	public sealed class WaitForSeconds
