@@ -110,10 +110,16 @@ public class BattleAttack : MonoBehaviour
 			}
 			yield return new WaitForSeconds(1);
 		}
+
+		foreach (var ps in particles)
+		{
+			Destroy(ps.gameObject);
+		}
 	}
 
 	/// <summary>
-	/// Adds up each subattack's result on its axis and records them as one hit in the report.
+	/// Adds up each subattack's result on its axis, scales the sums by mod and records them as one
+	/// hit in the report.
 	/// </summary>
 	private void SingleAttack(BattleCharacter target, float mod, BattleAttackReport report)
 	{
@@ -136,7 +142,7 @@ public class BattleAttack : MonoBehaviour
 			}
 		}
 
-		report.AddHit(cvrCh, avpCh, gvgCh);
+		report.AddHit(Mathf.FloorToInt(cvrCh * mod), Mathf.FloorToInt(avpCh * mod), Mathf.FloorToInt(gvgCh * mod));
 	}
 }
 
@@ -206,7 +212,7 @@ public class BattleSubattack
 			n = 0.5f*Mathf.Pow(n,2) + 0.5f;
 			// Pushes the scale back toward 50 by its own distance from 50 times n. Accuracy 10
 			// gives n = 1, which lands exactly on 50.
-			dmg = target.numbers.AxisValue(Axis)*-n* DamageDirection;
+			dmg = target.numbers.AxisValue(Axis)*-n;
 		}
 
 		return Mathf.Clamp(Mathf.FloorToInt(dmg), -100, 100);

@@ -178,6 +178,7 @@ public class BattleManager : MonoBehaviour
 		BattleAttack attack = _selectedAttack;
 		InterfaceManager.Instance.battleUI.HideAttacks();
 
+		BattleCharacter[] standing = Standing(team2);
 		BattleCharacter[] targets;
 		if (attack.range == BattleAttackRange.SelectPlayer)
 		{
@@ -196,13 +197,12 @@ public class BattleManager : MonoBehaviour
 		}
 		else if (attack.range == BattleAttackRange.All)
 		{
-			targets = team2.ToArray();
+			targets = standing;
 		}
 		else
 		{
-			// Any range other than SelectPlayer or All hits one random enemy, whether or not it is
-			// already knocked out.
-			targets = new BattleCharacter[]{team2[UnityEngine.Random.Range(0, team2.Count)]};
+			// Any range other than SelectPlayer or All hits one random enemy that is not knocked out.
+			targets = new BattleCharacter[]{standing[UnityEngine.Random.Range(0, standing.Length)]};
 		}
 
 		yield return StartCoroutine(ShowAttack(bc, attack, targets));
@@ -219,21 +219,22 @@ public class BattleManager : MonoBehaviour
 	public IEnumerator ComputerTurn(BattleCharacter bc)
 	{
 		// The computer picks an attack at random; a SelectPlayer attack also picks its target at
-		// random.
+		// random; no attack is aimed at a knocked-out character.
 		var attack = bc.attacks[UnityEngine.Random.Range(0, bc.attacks.Count)];
 
+		BattleCharacter[] standing = Standing(team1);
 		BattleCharacter[] targets;
 		if (attack.range == BattleAttackRange.SelectPlayer)
 		{
-			targets = new BattleCharacter[]{team1[UnityEngine.Random.Range(0, team1.Count)]};
+			targets = new BattleCharacter[]{standing[UnityEngine.Random.Range(0, standing.Length)]};
 		}
 		else if (attack.range == BattleAttackRange.All)
 		{
-			targets = team1.ToArray();
+			targets = standing;
 		}
 		else
 		{
-			targets = new BattleCharacter[]{team1[UnityEngine.Random.Range(0, team1.Count)]};
+			targets = new BattleCharacter[]{standing[UnityEngine.Random.Range(0, standing.Length)]};
 		}
 
 		yield return StartCoroutine(ShowAttack(bc, attack, targets));
@@ -267,6 +268,8 @@ public class BattleManager : MonoBehaviour
 	public IEnumerator ShowHit(BattleAttackReport report)
 	{
 		InterfaceManager.Instance.battleUI.ShowBattleResult(report.textResult);
+		// A frame first, so the click that closed the previous message does not close this one.
+		yield return null;
 		while(!Input.GetMouseButtonDown(0))
 		{
 			yield return null;
@@ -349,6 +352,14 @@ public class BattleManager : MonoBehaviour
 			_exit = true;
 			winningTeam = 1;
 		}
+	}
+
+	/// <summary>
+	/// The members of team that are not knocked out.
+	/// </summary>
+	BattleCharacter[] Standing(List<BattleCharacter> team)
+	{
+		return team.FindAll(bc => !bc.numbers.IsKO).ToArray();
 	}
 
 	public void OnPickCharacter()

@@ -45,6 +45,7 @@ public class BattleRulesTests : World
 		Assert.Equal(30, Damage(BattleAttackType.Elemental, BattleDamageType.Passion, user, Character()));
 		target.numbers.calmVsRage = 80;
 		Assert.Equal(-17, Damage(BattleAttackType.Moderating, BattleDamageType.Rage, user, target));
+		Assert.Equal(-17, Damage(BattleAttackType.Moderating, BattleDamageType.Physical, user, target));
 		user.stats.accuracy = 10;
 		Assert.Equal(-30, Damage(BattleAttackType.Moderating, BattleDamageType.Rage, user, target));
 	}
@@ -70,7 +71,7 @@ public class BattleRulesTests : World
 		user.StartCoroutine(attack.Attack(new[] { target }, reports));
 		Host.Run(3);
 		Assert.Equal(2, reports[0].hitCount);
-		Assert.Equal(68, reports[0].cvrChange);
+		Assert.Equal(36, reports[0].cvrChange);
 
 		user.stats.accuracy = -20;
 		user.stats.speed = 0;

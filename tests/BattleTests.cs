@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -58,16 +60,22 @@ public class BattleTests : World
 		var battle = level.teslaBattle;
 		battle.team2[0].stats.speed = 9;
 		foreach (var bc in battle.team1) bc.stats.accuracy = -20;
+		battle.team1[1].stats.calmVsRage = battle.team1[1].stats.apathyVsPassion = 0;
 
 		battle.gameObject.SendMessage("StartBattle", SendMessageOptions.RequireReceiver);
 		Host.Click();
 		Assert.True(RunUntil(() => Host.Live<BattleAttackResultUI>().Count > 0));
 		Assert.StartsWith("Spark Ninja used", Host.Live<BattleAttackResultUI>()[0].text.text);
+		var seen = new List<string>();
 		for (int i = 0; i < 1000 && !Level.Press("Run Away"); i++)
 		{
-			Play("Punch", "Kick", "Spark Ninja", "Coil Ninja");
+			seen.AddRange(Host.Live<BattleAttackResultUI>().Select(r => r.text.text));
+			Play("Thunder");
 			Host.Run(0.1f);
 		}
+		// Each of Thunder's reports waits for its own click, and the knocked-out Sidekick is no target.
+		Assert.Contains("Volt Ninja was unaffected.", seen);
+		Assert.DoesNotContain(seen, t => t.Contains("Sidekick"));
 		Host.Run(0.1f);
 		Assert.True(InterfaceManager.Instance.battleUI.runAway.activeSelf);
 		Host.Click();
