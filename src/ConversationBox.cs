@@ -34,9 +34,9 @@ public class ConversationBox : MonoBehaviour {
 		System.Action onAdvance = null)
 	{
 		
-		// Null keeps the earlier callback, so a handler from a previous Speak can fire again.
-		if(onFinish != null) OnTextFinish = onFinish;
-		if(onAdvance != null) OnTextAdvance = onAdvance;
+		// Null clears the earlier callback, so a handler from a previous Speak does not fire again.
+		OnTextFinish = onFinish;
+		OnTextAdvance = onAdvance;
 		
 		SetSpeaker(speaker);
 		SetText(text);
@@ -63,9 +63,10 @@ public class ConversationBox : MonoBehaviour {
 		
 		// Empty pieces are dropped, so "a||b" is two pages.
 		var texts = new List<string>(text.Split(new char[1]{'|'},StringSplitOptions.RemoveEmptyEntries));
-		// For empty text the remaining pages are left unchanged.
+		// Empty text leaves no pages, so the next click closes the box.
 		if(texts.Count == 0) {
 			bodytext.text = string.Empty;
+			_text = string.Empty;
 		} else if(texts.Count == 1) {
 			bodytext.text = texts[0];
 			_text = string.Empty;

@@ -9,6 +9,16 @@ public class ConversationTests : World
 		var level = Level.Build();
 		Host.Frame();
 		var gm = GameManager.Instance;
+
+		// A speaker with no text: the first click closes the box.
+		var quiet = new GameObject("Quiet").AddComponent<Speaker>();
+		quiet.text = "";
+		new Signal { target = quiet.gameObject, method = "Talk" }.Invoke();
+		Assert.Equal(GameManager.GameStates.Conversation, gm.State);
+		Host.Click();
+		Host.Frame();
+		Assert.Equal(GameManager.GameStates.Overworld, gm.State);
+
 		Host.SetAxis("Vertical", 1);
 		Assert.True(RunUntil(() => gm.State == GameManager.GameStates.Conversation));
 		var box = Host.Live<ConversationBox>()[0];
