@@ -80,10 +80,10 @@ public class BattleAttack : MonoBehaviour
 
 		// With Speed 3 that is 2 hits, and perHitMod = 0.5 + 0.075*1/2 = 0.5375. With Speed 0 it
 		// is 1 hit at 1.0. The mod is passed on to each hit.
-		int hits = 1 + Mathf.FloorToInt((float)character.Speed / 3f);
-		float perHitMod = 1f / (float)hits + 0.075f*((float)hits-1f)/(float)hits;
+		int hits = 1 + Mathf.FloorToInt(character.Speed / 3f);
+		float perHitMod = 1f / hits + 0.075f*(hits-1f)/hits;
 		// Accuracy 3 gives a 0.65 chance to hit; from Accuracy 10 upward every hit lands.
-		float toHit = 0.5f + ((float)character.Accuracy)/20f;
+		float toHit = 0.5f + character.Accuracy/20f;
 
 		reports.Clear();
 		for (int j = 0; j < targets.Length; j++)
@@ -200,15 +200,15 @@ public class BattleSubattack
 		}
 		else if (type == BattleAttackType.Elemental)
 		{
-			float atak = (((float)user.Damage) + ((float)user.Elemental))/2f;
-			float def = (((float)target.Defense) + 10f - ((float)target.Elemental))/2f;
+			float atak = (user.Damage + user.Elemental)/2f;
+			float def = (target.Defense + 10f - target.Elemental)/2f;
 			dmg = 35 + 4 * ((atak - 0.8f*def + 8f)/1.8f - 5f);
 			dmg *= BattleAttack.ElementalMod(user, target);
 			dmg *= strength * DamageDirection;
 		}
 		else if (type == BattleAttackType.Moderating)
 		{
-			float n = ((float)user.Accuracy)/10f;
+			float n = user.Accuracy/10f;
 			n = 0.5f*Mathf.Pow(n,2) + 0.5f;
 			// Pushes the scale back toward 50 by its own distance from 50 times n. Accuracy 10
 			// gives n = 1, which lands exactly on 50.

@@ -157,11 +157,11 @@ public class BattleNumbers
 		switch (axis)
 		{
 		case BattleNumberAxis.CalmVsRage:
-			return (float)calmVsRage - 50;
+			return calmVsRage - 50;
 		case BattleNumberAxis.ApathyVsPassion:
-			return (float)apathyVsPassion - 50;
+			return apathyVsPassion - 50;
 		case BattleNumberAxis.GuardedVsGraceful:
-			return (float)guardedVsGraceful - 50;
+			return guardedVsGraceful - 50;
 		default:
 			return 0;
 		}
