@@ -21,33 +21,33 @@ public class BattleAttack : MonoBehaviour
 	/// </summary>
 	public static float ElementalMod(BattleCharacter attacker, BattleCharacter defender)
 	{
-		BattleElement atr = attacker.element;
-		BattleElement def = defender.element;
+		BattleElement attackerElement = attacker.element;
+		BattleElement defenderElement = defender.element;
 		float superMod = 1.5f;
 		float resistMod = 0.6666f;
 
-		switch (atr)
+		switch (attackerElement)
 		{
 		case BattleElement.Fire:
-			if (def == BattleElement.Lightning)
+			if (defenderElement == BattleElement.Lightning)
 				return superMod;
-			else if (def == BattleElement.Ice)
+			else if (defenderElement == BattleElement.Ice)
 				return resistMod;
 			break;
 		case BattleElement.Lightning:
-			if (def == BattleElement.Ice)
+			if (defenderElement == BattleElement.Ice)
 				return superMod;
-			else if (def == BattleElement.Fire)
+			else if (defenderElement == BattleElement.Fire)
 				return resistMod;
 			break;
 		case BattleElement.Ice:
-			if (def == BattleElement.Fire)
+			if (defenderElement == BattleElement.Fire)
 				return superMod;
-			else if (def == BattleElement.Lightning)
+			else if (defenderElement == BattleElement.Lightning)
 				return resistMod;
 			break;
 		case BattleElement.Spirit:
-			if (def == BattleElement.Spirit)
+			if (defenderElement == BattleElement.Spirit)
 				return superMod;
 			break;
 		}
@@ -191,18 +191,18 @@ public class BattleSubattack
 		float dmg = 0;
 		if (type == BattleAttackType.Physical)
 		{
-			float atak = user.Damage;
+			float attack = user.Damage;
 			float def = target.Defense;
 			// With damage 3 against defense 3: (3 - 2.4 + 8)/1.8 - 5 ≈ -0.22, so dmg ≈ 35 - 0.89 =
 			// 34.1, and it floors to 34 at strength 1.
-			dmg = 35 + 4 * ((atak - 0.8f*def + 8f)/1.8f - 5f);
+			dmg = 35 + 4 * ((attack - 0.8f*def + 8f)/1.8f - 5f);
 			dmg *= strength * DamageDirection;
 		}
 		else if (type == BattleAttackType.Elemental)
 		{
-			float atak = (user.Damage + user.Elemental)/2f;
+			float attack = (user.Damage + user.Elemental)/2f;
 			float def = (target.Defense + 10f - target.Elemental)/2f;
-			dmg = 35 + 4 * ((atak - 0.8f*def + 8f)/1.8f - 5f);
+			dmg = 35 + 4 * ((attack - 0.8f*def + 8f)/1.8f - 5f);
 			dmg *= BattleAttack.ElementalMod(user, target);
 			dmg *= strength * DamageDirection;
 		}

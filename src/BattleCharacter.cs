@@ -93,14 +93,14 @@ public class BattleNumbers
 	{
 		get
 		{
-			int max = 0;
-			int pos = 15;
-			int neg = 85;
-			if (calmVsRage < pos || calmVsRage > neg) max++;
-			if (apathyVsPassion < pos || apathyVsPassion > neg) max++;
-			if (guardedVsGraceful < pos || guardedVsGraceful > neg) max++;
+			int extremes = 0;
+			int low = 15;
+			int high = 85;
+			if (calmVsRage < low || calmVsRage > high) extremes++;
+			if (apathyVsPassion < low || apathyVsPassion > high) extremes++;
+			if (guardedVsGraceful < low || guardedVsGraceful > high) extremes++;
 
-			return max >= 2;
+			return extremes >= 2;
 		}
 	}
 
