@@ -42,13 +42,13 @@ public class PlayerChaseCam : MonoBehaviour {
 		// below the player.
 		yAngle = Mathf.Clamp(yAngle,-60,80);
 		
-		var curDist = Mathf.Sin(yAngle*Mathf.Deg2Rad)*ideaDistance;
+		var upDist = Mathf.Sin(yAngle*Mathf.Deg2Rad)*ideaDistance;
 		// The 0.7 power keeps the camera further back at steep angles; at 60 degrees cos is 0.5,
 		// giving about 0.62 of the ideal distance.
 		var backDist = Mathf.Pow(Mathf.Cos(yAngle*Mathf.Deg2Rad),0.7f)*ideaDistance;
 		
 		var fromPos = player.transform.position+castOffset;
-		var toPos = player.transform.position+-player.transform.forward*backDist+player.transform.up*curDist;
+		var toPos = player.transform.position+-player.transform.forward*backDist+player.transform.up*upDist;
 		
 		var toDir = toPos-fromPos;
 		

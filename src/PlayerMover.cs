@@ -68,10 +68,10 @@ public class PlayerMover : MonoBehaviour {
 			if(CanJump()) animator.SetBool("Jumping",false);
 		}
 		
-		var atrn = Input.GetAxis("Mouse X");
+		var turn = Input.GetAxis("Mouse X");
 		
 		var r = transform.eulerAngles;
-		r.y += atrn*mouseTurnSpeed;
+		r.y += turn*mouseTurnSpeed;
 		
 		transform.eulerAngles = r;
 		

@@ -30,16 +30,16 @@ public class RentelioPathMap {
 		// Squared distances are compared. If every node is farther than about 1000 units, nodes[0]
 		// is returned. An empty list throws.
 		float closest = 999999;
-		RentelioPathNode cn = nodes[0];
+		RentelioPathNode closestNode = nodes[0];
 		for (int i = 0; i < nodes.Count; i++) {
-			float newCloser = Vector3.SqrMagnitude(pos - nodes[i].position);
-			if (newCloser < closest) {
-				cn = nodes[i];
-				closest = newCloser;
+			float sqrDistance = Vector3.SqrMagnitude(pos - nodes[i].position);
+			if (sqrDistance < closest) {
+				closestNode = nodes[i];
+				closest = sqrDistance;
 			}
 		}
 
-		return cn;
+		return closestNode;
 	}
 
 	public List<RentelioPathNode> AStarSearch(Vector3 start, Vector3 end) {
@@ -103,7 +103,7 @@ public class RentelioPathMap {
 					//f(n) = g(n) + h(n)
 					//g(n) = distance from start to this node
 					//h(n) = the euclidean distance between this node and the destination node
-					hScores[edge.endNode] = Vector3.Distance(edge.endNode.position, dest.position); ;
+					hScores[edge.endNode] = Vector3.Distance(edge.endNode.position, dest.position);
 					frontierNodes.Enqueue(pathLen + hScores[edge.endNode], edge.endNode);
 				}
 
